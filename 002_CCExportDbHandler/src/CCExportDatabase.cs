@@ -186,9 +186,9 @@ namespace CCExportDbHandler {
                             break;
                     }
                 }
-                // Values go in as strings and the DataTable converts them to each column's
-                // DataType; float text is formatted with the current culture.
-                myTable.Rows.Add(validData_string.ToArray());
+                // Values go in as read: float text would keep only 7 digits and change the bytes
+                // on save.
+                myTable.Rows.Add(validData.ToArray());
             }
             this.myData.Tables.Add(myTable);
         }
