@@ -152,7 +152,6 @@ namespace CCExportDbHandler {
             // end is still read in full.
             while (pos < start + size) {
                 var validData = new List<object>();
-                var validData_string = new List<String>();
                 foreach (CCGDataColumn column in myTable.Columns) {
                     switch (column.field_type) {
                         case 5: // string
@@ -161,22 +160,18 @@ namespace CCExportDbHandler {
                             // e.g. length 3 takes 7 bytes in total.
                             string retString = System.Text.Encoding.ASCII.GetString(data, pos + 4, length);
                             validData.Add(retString);
-                            validData_string.Add(retString);
                             pos += 4 + length;
                             break;
                         case 6: // bool
                             validData.Add(ReadInt(data, pos));
-                            validData_string.Add("" + ReadInt(data, pos));
                             pos += 4;
                             break;
                         case 7: // int
                             validData.Add(ReadInt(data, pos));
-                            validData_string.Add("" + ReadInt(data, pos));
                             pos += 4;
                             break;
                         case 9: // float
                             validData.Add(ReadFloat(data, pos));
-                            validData_string.Add("" + ReadFloat(data, pos));
                             pos += 4;
                             break;
                         default:
