@@ -30,6 +30,16 @@ namespace Tests
             return game;
         }
 
+        // Pumps the UI thread's messages, so the worker's DoSafe calls run, for five seconds at most.
+        private static void PumpWhile(Func<bool> waiting)
+        {
+            for (int i = 0; i < 500 && waiting(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
         [Fact]
         public void StartWithoutArgumentRelaunchesTheExeEscalated()
         {
@@ -69,21 +79,13 @@ namespace Tests
                 var list = (ListBox)form.Controls["modsListBox"];
                 box.Text = game;
                 ((Button)button).PerformClick();
-                for (int i = 0; i < 500 && list.Items.Count == 0; i++)
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(10);
-                }
+                PumpWhile(() => list.Items.Count == 0);
                 Assert.Equal(new[] { "BetterSea" }, list.Items.Cast<object>().Select(mod => mod.ToString()));
 
                 string found = status.Text;
                 box.Text = "";
                 ((Button)button).PerformClick();
-                for (int i = 0; i < 500 && status.Text == found; i++)
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(10);
-                }
+                PumpWhile(() => status.Text == found);
                 Assert.Equal(Record.Exception(() => ModDetector.Detect("")).Message, status.Text);
             }
             Directory.Delete(game, true);
