@@ -26,8 +26,8 @@ namespace Tests {
         static byte[] Database() {
             var tables = new[] {
                 Tuple.Create("Constant", new[] { 7, 5, 7, 9 }, Cells(1, "Max", 12, 0f, 2, "Pi", 0, 3.14159274f)),
-                // Crew is declared bool in the XML, but the file's int code 7 wins.
-                Tuple.Create("Unit", new[] { 7, 5, 9, 6, 7, 7 }, Cells(4, "Seal", 0.1f, 1, 3, 5, 9, "Walrus", 8.25f, 0, 4, 2))
+                // Crew is declared bool in the XML, but the file's int code 7 wins; Model has a code (8) that no case names.
+                Tuple.Create("Unit", new[] { 7, 5, 9, 6, 8, 7 }, Cells(4, "Seal", 0.1f, 1, 3, 5, 9, "Walrus", 8.25f, 0, 4, 2))
             };
             var stream = new MemoryStream();
             var writer = new BinaryWriter(stream);
@@ -62,7 +62,7 @@ namespace Tests {
             DataTable unit = set.Tables["Unit"];
             Assert.Equal(new[] { "ID", "Name", "Speed", "Armed", "Model (R)", "Crew" }, unit.Columns.Cast<DataColumn>().Select(column => column.ColumnName));
             Assert.Equal(new[] { typeof(int), typeof(string), typeof(float), typeof(int), typeof(int), typeof(int) }, unit.Columns.Cast<DataColumn>().Select(column => column.DataType));
-            Assert.Equal(new[] { 7, 5, 9, 6, 7, 7 }, unit.Columns.Cast<CCGDataColumn>().Select(column => column.field_type));
+            Assert.Equal(new[] { 7, 5, 9, 6, 8, 7 }, unit.Columns.Cast<CCGDataColumn>().Select(column => column.field_type));
             Assert.Equal(new object[] { 4, "Seal", 0.1f, 1, 3, 5 }, unit.Rows[0].ItemArray);
             Assert.Equal(2, unit.Rows.Count);
         }

@@ -175,8 +175,9 @@ namespace CCExportDbHandler {
                             pos += 4;
                             break;
                         default:
-                            // Any other type code is assumed to take 4 bytes and adds no cell,
-                            // which leaves the row with fewer values than columns.
+                            // Any other type code is assumed to take 4 bytes, kept as an int cell
+                            // so the later values stay in their columns.
+                            validData.Add(ReadInt(data, pos));
                             pos += 4;
                             break;
                     }
@@ -217,98 +218,100 @@ namespace CCExportDbHandler {
 
         public void saveData(String file) {
             FileStream fs = File.Open(file, FileMode.Create);
+            try {
+                int file_position = 0;
+                fs.Write(this.header, 0, this.header.Length);
+                file_position += this.header.Length;
+                // Table count follows the preserved 20-byte header, matching the offset read at load
+                // time.
+                fs.Write(BitConverter.GetBytes(this.myData.Tables.Count), 0, 4);
+                file_position += 4;
+                var SavedTables = new List<byte[]>();
 
-            int file_position = 0;
-            fs.Write(this.header, 0, this.header.Length);
-            file_position += this.header.Length;
-            // Table count follows the preserved 20-byte header, matching the offset read at load
-            // time.
-            fs.Write(BitConverter.GetBytes(this.myData.Tables.Count), 0, 4);
-            file_position += 4;
-            var SavedTables = new List<byte[]>();
+                // NOTE: Count the table definition/header size...
+                foreach (DataTable table in this.myData.Tables) {
+                    // First pass only sizes the whole directory so that the first table's data offset
+                    // is known before anything is written.
+                    file_position += 4; // NOTE: Length of the table name
+                    file_position += table.TableName.Length; // NOTE: Table name
+                    file_position += 4; // NOTE: Start position of table data
+                    file_position += 4; // NOTE: Length of table data
+                    file_position += 4; // NOTE: Length of the column (field_type) array
+                    file_position += (table.Columns.Count * 4); // NOTE: Column header field_type
+                }
 
-            // NOTE: Count the table definition/header size...
-            foreach (DataTable table in this.myData.Tables) {
-                // First pass only sizes the whole directory so that the first table's data offset
-                // is known before anything is written.
-                file_position += 4; // NOTE: Length of the table name
-                file_position += table.TableName.Length; // NOTE: Table name
-                file_position += 4; // NOTE: Start position of table data
-                file_position += 4; // NOTE: Length of table data
-                file_position += 4; // NOTE: Length of the column (field_type) array
-                file_position += (table.Columns.Count * 4); // NOTE: Column header field_type
-            }
+                // NOTE: Save the actual rows...
+                System.Text.Encoding enc = new System.Text.ASCIIEncoding();
+                foreach (DataTable table in this.myData.Tables) {
+                    var SavedTableRow = new List<byte>();
+                    // NOTE: Save the rows into a list but don't write yet...
+                    foreach (DataRow row in table.Rows) {
+                        int col_num = 0;
+                        foreach (CCGDataColumn column in table.Columns) {
+                            switch (column.field_type) {
+                                case 5: // NOTE: String field type
+                                    // The prefix is the character count; it matches the byte count
+                                    // only because the encoding is ASCII, which writes one byte per
+                                    // character.
+                                    byte[] str_len = BitConverter.GetBytes(Convert.ToInt32(row[col_num].ToString().Length));
+                                    for (int i = 0; i < str_len.Length; i++)
+                                        SavedTableRow.Add(str_len[i]);
 
-            // NOTE: Save the actual rows...
-            System.Text.Encoding enc = new System.Text.ASCIIEncoding();
-            foreach (DataTable table in this.myData.Tables) {
-                var SavedTableRow = new List<byte>();
-                // NOTE: Save the rows into a list but don't write yet...
-                foreach (DataRow row in table.Rows) {
-                    int col_num = 0;
-                    foreach (CCGDataColumn column in table.Columns) {
-                        switch (column.field_type) {
-                            case 5: // NOTE: String field type
-                                // The prefix is the character count; it matches the byte count
-                                // only because the encoding is ASCII, which writes one byte per
-                                // character.
-                                byte[] str_len = BitConverter.GetBytes(Convert.ToInt32(row[col_num].ToString().Length));
-                                for (int i = 0; i < str_len.Length; i++)
-                                    SavedTableRow.Add(str_len[i]);
-
-                                byte[] tempArray = enc.GetBytes(row[col_num].ToString());
-                                for (int i = 0; i < tempArray.Length; i++) {
-                                    SavedTableRow.Add(tempArray[i]);
-                                }
-                                break;
-                            case 6: // NOTE: Bool field type
-                                // Bool cells are stored as a 4-byte int, just like they are read.
-                                byte[] bool_int = BitConverter.GetBytes(Convert.ToInt32(row[col_num]));
-                                for (int i = 0; i < bool_int.Length; i++)
-                                    SavedTableRow.Add(bool_int[i]);
-                                break;
-                            case 7: // NOTE: Int field type
-                                byte[] int_val = BitConverter.GetBytes(Convert.ToInt32(row[col_num]));
-                                for (int i = 0; i < int_val.Length; i++)
-                                    SavedTableRow.Add(int_val[i]);
-                                break;
-                            case 9: // NOTE: Float field type
-                                byte[] float_val = BitConverter.GetBytes(Convert.ToSingle(row[col_num]));
-                                for (int i = 0; i < float_val.Length; i++)
-                                    SavedTableRow.Add(float_val[i]);
-                                break;
+                                    byte[] tempArray = enc.GetBytes(row[col_num].ToString());
+                                    for (int i = 0; i < tempArray.Length; i++) {
+                                        SavedTableRow.Add(tempArray[i]);
+                                    }
+                                    break;
+                                case 6: // NOTE: Bool field type
+                                    // Bool cells are stored as a 4-byte int, just like they are read.
+                                    byte[] bool_int = BitConverter.GetBytes(Convert.ToInt32(row[col_num]));
+                                    for (int i = 0; i < bool_int.Length; i++)
+                                        SavedTableRow.Add(bool_int[i]);
+                                    break;
+                                default: // NOTE: Other field types take 4 bytes, as load reads them
+                                case 7: // NOTE: Int field type
+                                    byte[] int_val = BitConverter.GetBytes(Convert.ToInt32(row[col_num]));
+                                    for (int i = 0; i < int_val.Length; i++)
+                                        SavedTableRow.Add(int_val[i]);
+                                    break;
+                                case 9: // NOTE: Float field type
+                                    byte[] float_val = BitConverter.GetBytes(Convert.ToSingle(row[col_num]));
+                                    for (int i = 0; i < float_val.Length; i++)
+                                        SavedTableRow.Add(float_val[i]);
+                                    break;
+                            }
+                            col_num++;
                         }
-                        col_num++;
                     }
-                }
-                // NOTE: Add the list of saved rows to an array list as an array...
-                SavedTables.Add(SavedTableRow.ToArray());
+                    // NOTE: Add the list of saved rows to an array list as an array...
+                    SavedTables.Add(SavedTableRow.ToArray());
 
-                // NOTE: Write the table header...
-                fs.Write(BitConverter.GetBytes(table.TableName.Length), 0, 4);
-                fs.Write(enc.GetBytes(table.TableName), 0, table.TableName.Length);
-                // The data offset is the directory size plus the sizes of all earlier tables' row
-                // blocks, since the blocks are written after the whole directory in the same
-                // order.
-                fs.Write(BitConverter.GetBytes(file_position), 0, 4);
-                // This is the byte length of the row block, which matches how load uses this
-                // field.
-                fs.Write(BitConverter.GetBytes(SavedTableRow.Count), 0, 4);
-                fs.Write(BitConverter.GetBytes(table.Columns.Count), 0, 4);
-                foreach (CCGDataColumn column in table.Columns) {
-                    fs.Write(BitConverter.GetBytes(column.field_type), 0, 4); // NOTE field type
-                }
-                // Advances the offset so the next table's block starts right after this one.
-                file_position += SavedTableRow.Count;
+                    // NOTE: Write the table header...
+                    fs.Write(BitConverter.GetBytes(table.TableName.Length), 0, 4);
+                    fs.Write(enc.GetBytes(table.TableName), 0, table.TableName.Length);
+                    // The data offset is the directory size plus the sizes of all earlier tables' row
+                    // blocks, since the blocks are written after the whole directory in the same
+                    // order.
+                    fs.Write(BitConverter.GetBytes(file_position), 0, 4);
+                    // This is the byte length of the row block, which matches how load uses this
+                    // field.
+                    fs.Write(BitConverter.GetBytes(SavedTableRow.Count), 0, 4);
+                    fs.Write(BitConverter.GetBytes(table.Columns.Count), 0, 4);
+                    foreach (CCGDataColumn column in table.Columns) {
+                        fs.Write(BitConverter.GetBytes(column.field_type), 0, 4); // NOTE field type
+                    }
+                    // Advances the offset so the next table's block starts right after this one.
+                    file_position += SavedTableRow.Count;
 
-            }
+                }
             
-            // NOTE: Write the actual rows in order that the table header was written...
-            foreach (byte[] table in SavedTables) {
-                fs.Write(table, 0, table.Length);
+                // NOTE: Write the actual rows in order that the table header was written...
+                foreach (byte[] table in SavedTables) {
+                    fs.Write(table, 0, table.Length);
+                }
+            } finally {
+                fs.Close();
             }
-
-            fs.Close();
         }
     }
 }
