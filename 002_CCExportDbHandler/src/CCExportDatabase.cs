@@ -166,18 +166,15 @@ namespace CCExportDbHandler {
                             validData.Add(ReadInt(data, pos));
                             pos += 4;
                             break;
+                        // Any other type code is assumed to take 4 bytes, kept as an int cell so
+                        // the later values stay in their columns.
+                        default:
                         case 7: // int
                             validData.Add(ReadInt(data, pos));
                             pos += 4;
                             break;
                         case 9: // float
                             validData.Add(ReadFloat(data, pos));
-                            pos += 4;
-                            break;
-                        default:
-                            // Any other type code is assumed to take 4 bytes, kept as an int cell
-                            // so the later values stay in their columns.
-                            validData.Add(ReadInt(data, pos));
                             pos += 4;
                             break;
                     }
