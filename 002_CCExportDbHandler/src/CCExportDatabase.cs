@@ -27,8 +27,6 @@ namespace CCExportDbHandler {
 
         private void loadDatabase(byte[] data) {
             this.myData.Reset();
-            System.Text.Encoding.ASCII.GetString(data, 0, 4);
-            System.Text.Encoding.ASCII.GetString(data, 8, 8);
             // The table count sits right after the 20-byte header, so table directory entries
             // start at offset 24.
             int tableCount = ReadInt(data, 20);
@@ -75,7 +73,6 @@ namespace CCExportDbHandler {
 
                 // Expects the document's second child node (after the XML declaration) to be the
                 // root, with its second child holding one element per column.
-                var headerXML = xmlData.ChildNodes[1].ChildNodes[0].InnerXml;
                 var parametersXML = xmlData.ChildNodes[1].ChildNodes[1];
                 foreach (System.Xml.XmlNode parameter in parametersXML.ChildNodes) {
                     CCGDataColumn tempCol = new CCGDataColumn();
@@ -141,7 +138,6 @@ namespace CCExportDbHandler {
                 mytable.Columns.Add(tempCol);
                 tempCol.DataType = typeof(float);                
             }
-            return;
         }
 
 
@@ -250,7 +246,7 @@ namespace CCExportDbHandler {
                                     // The prefix is the character count; it matches the byte count
                                     // only because the encoding is ASCII, which writes one byte per
                                     // character.
-                                    byte[] str_len = BitConverter.GetBytes(Convert.ToInt32(row[col_num].ToString().Length));
+                                    byte[] str_len = BitConverter.GetBytes(row[col_num].ToString().Length);
                                     for (int i = 0; i < str_len.Length; i++)
                                         SavedTableRow.Add(str_len[i]);
 
