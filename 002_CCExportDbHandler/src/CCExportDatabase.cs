@@ -20,7 +20,7 @@ namespace CCExportDbHandler {
         public CCExportDatabase(byte[] database_data, Func<string, string> getXmlTextFunc) {
             // Throws if the input is shorter than 20 bytes, before any table is parsed.
             Array.Copy(database_data, header, 20);
-            getXmlText += getXmlTextFunc;
+            getXmlText = getXmlTextFunc;
             loadDatabase(database_data);
         }
 
