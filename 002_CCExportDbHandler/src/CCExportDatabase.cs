@@ -19,7 +19,7 @@ namespace CCExportDbHandler {
 
         public CCExportDatabase(byte[] database_data, Func<string, string> getXmlTextFunc) {
             // Throws if the input is shorter than 20 bytes, before any table is parsed.
-            Array.Copy(database_data, header, 20);
+            Array.Copy(database_data, header, header.Length);
             getXmlText = getXmlTextFunc;
             loadDatabase(database_data);
         }
@@ -29,7 +29,7 @@ namespace CCExportDbHandler {
             this.myData.Reset();
             // The table count sits right after the 20-byte header, so table directory entries
             // start at offset 24.
-            int tableCount = ReadInt(data, 20);
+            int tableCount = ReadInt(data, header.Length);
             int pos = 24;
             for (int i = 0; i < tableCount; i++) {
                 String tableName = ReadString(data, pos);
