@@ -38,9 +38,8 @@ namespace CCExportDbHandler {
                 pos += tableName.Length + 4;
                 int start = ReadInt(data, pos);
                 pos += 4;
-                // Despite the name, this is the byte length of the table's row data, not a row
-                // count; LoadTableData reads until start plus this value.
-                int rowCount = ReadInt(data, pos);
+                // The byte length of the table's row data; LoadTableData reads up to start + size.
+                int size = ReadInt(data, pos);
                 pos += 4;
                 int columnCount = ReadInt(data, pos);
                 pos += 4;
@@ -56,7 +55,7 @@ namespace CCExportDbHandler {
                         ((CCGDataColumn)myTable.Columns[j]).field_type = field_type;
                     }
                 }
-                this.LoadTableData(data, start, rowCount, myTable);
+                this.LoadTableData(data, start, size, myTable);
             }
         }
 
@@ -147,37 +146,37 @@ namespace CCExportDbHandler {
             // Rows are read back to back until the byte budget is used up; a row that crosses the
             // end is still read in full.
             while (pos < start + size) {
-                var validData = new List<object>();
+                var rowValues = new List<object>();
                 foreach (CCGDataColumn column in myTable.Columns) {
                     switch (column.field_type) {
                         case 5: // string
                             int length = ReadInt(data, pos);
                             // String cells are a 4-byte length followed by that many ASCII bytes,
                             // e.g. length 3 takes 7 bytes in total.
-                            string retString = System.Text.Encoding.ASCII.GetString(data, pos + 4, length);
-                            validData.Add(retString);
+                            string value = System.Text.Encoding.ASCII.GetString(data, pos + 4, length);
+                            rowValues.Add(value);
                             pos += 4 + length;
                             break;
                         case 6: // bool
-                            validData.Add(ReadInt(data, pos));
+                            rowValues.Add(ReadInt(data, pos));
                             pos += 4;
                             break;
                         // Any other type code is assumed to take 4 bytes, kept as an int cell so
                         // the later values stay in their columns.
                         default:
                         case 7: // int
-                            validData.Add(ReadInt(data, pos));
+                            rowValues.Add(ReadInt(data, pos));
                             pos += 4;
                             break;
                         case 9: // float
-                            validData.Add(ReadFloat(data, pos));
+                            rowValues.Add(ReadFloat(data, pos));
                             pos += 4;
                             break;
                     }
                 }
                 // Values go in as read: float text would keep only 7 digits and change the bytes
                 // on save.
-                myTable.Rows.Add(validData.ToArray());
+                myTable.Rows.Add(rowValues.ToArray());
             }
             this.myData.Tables.Add(myTable);
         }
